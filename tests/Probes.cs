@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Windows.Forms;
 using GapiDrawNet;
 
 namespace Fenbelia.Tests
@@ -12,32 +13,57 @@ namespace Fenbelia.Tests
             CreateSurfaces(gapiDisplay);
         }
 
-        public Bitmap Screen
-        {
-            get { return BackBuffer.m_bitmap; }
-        }
+        public Bitmap Screen => BackBuffer.m_bitmap;
 
-        public void Frame()
-        {
-            ProcessNextFrame(false);
-        }
+        public GapiDisplayMode Mode => gapiDisplay.Mode;
+
+        public void Frame() => ProcessNextFrame(false);
+
+        public void Tap(int x, int y) => StylusDown(new Point(x, y), new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+
+        public void Press(Keys key) => KeyDown(new KeyEventArgs(key));
     }
 
     internal class StylusProbe : StylusApplication
     {
-        public Bitmap Screen
-        {
-            get { return BackBuffer.m_bitmap; }
-        }
+        public Bitmap Screen => BackBuffer.m_bitmap;
 
-        public void Frame()
-        {
-            ProcessNextFrame(false);
-        }
+        public GapiDisplayMode Mode => gapiDisplay.Mode;
+
+        public void Frame() => ProcessNextFrame(false);
+
+        public void Tap(int x, int y, MouseButtons button) => StylusDown(new Point(x, y), new MouseEventArgs(button, 1, x, y, 0));
+
+        public void Release(Keys key) => KeyUp(new KeyEventArgs(key));
+
+        public void Press(Keys key) => KeyDown(new KeyEventArgs(key));
     }
 
-    internal static class Pixels
+    internal static class Harness
     {
+        // Runs the application, calling script with each tick's number every 20 ms inside its
+        // window's loop, and returns the tick that Run ended on. A run still going at tick 100
+        // is ended, so that a job which fails to end it fails its test instead of hanging.
+        public static int Run(GapiApplication app, Action<int> script)
+        {
+            int ticks = 0;
+            using (Timer timer = new Timer())
+            {
+                timer.Interval = 20;
+                timer.Tick += (sender, e) =>
+                {
+                    script(++ticks);
+                    if (ticks == 100)
+                    {
+                        Application.Exit();
+                    }
+                };
+                timer.Start();
+                app.Run();
+            }
+            return ticks;
+        }
+
         public static int Count(Rectangle area, Func<int, int, bool> match)
         {
             int count = 0;

@@ -1,4 +1,6 @@
 using System.Drawing;
+using System.Windows.Forms;
+using GapiDrawNet;
 using Xunit;
 
 namespace Fenbelia.Tests
@@ -20,9 +22,9 @@ namespace Fenbelia.Tests
             Assert.Equal(Grey, second.GetPixel(5, 60).ToArgb());
             // The image: its colour shows, it moves between frames above the band, and its key
             // colour (magenta) is left out.
-            Assert.True(Pixels.Count(all, (x, y) => second.GetPixel(x, y) == Color.FromArgb(60, 140, 220)) > 100);
-            Assert.True(Pixels.Count(new Rectangle(0, 0, 240, 130), (x, y) => first.GetPixel(x, y) != second.GetPixel(x, y)) > 0);
-            Assert.Equal(0, Pixels.Count(all, (x, y) => Magenta(second.GetPixel(x, y))));
+            Assert.True(Harness.Count(all, (x, y) => second.GetPixel(x, y) == Color.FromArgb(60, 140, 220)) > 100);
+            Assert.True(Harness.Count(new Rectangle(0, 0, 240, 130), (x, y) => first.GetPixel(x, y) != second.GetPixel(x, y)) > 0);
+            Assert.Equal(0, Harness.Count(all, (x, y) => Magenta(second.GetPixel(x, y))));
             // The centre band darkens the background by half.
             Assert.InRange(second.GetPixel(5, 140).R, 60, 68);
             // The taskbar at the top right: minimize and close squares, its keyed corner.
@@ -34,6 +36,48 @@ namespace Fenbelia.Tests
             {
                 return c.R - c.G > 60 && c.B - c.G > 60;
             }
+        }
+
+        [Fact]
+        public void TapOnRotateTurnsDisplayAndMovesButtonsToNewEdge()
+        {
+            SimpleProbe app = new SimpleProbe();
+            GapiDisplayMode turned = GapiDisplayMode.Portrait;
+            int ended = Harness.Run(app, tick =>
+            {
+                if (tick == 1)
+                {
+                    app.Tap(240 - 36, 12);
+                }
+                else if (tick == 2)
+                {
+                    turned = app.Mode;
+                    // Close now sits at the landscape right edge.
+                    app.Tap(320 - 12, 12);
+                }
+            });
+
+            Assert.Equal(GapiDisplayMode.Landscape, turned);
+            Assert.InRange(ended, 2, 5);
+        }
+
+        [Fact]
+        public void KeyOneEndsRunAndOtherKeysDoNot()
+        {
+            SimpleProbe app = new SimpleProbe();
+            int ended = Harness.Run(app, tick =>
+            {
+                if (tick == 1)
+                {
+                    app.Press(Keys.D2);
+                }
+                else if (tick == 5)
+                {
+                    app.Press(Keys.D1);
+                }
+            });
+
+            Assert.InRange(ended, 5, 8);
         }
     }
 }

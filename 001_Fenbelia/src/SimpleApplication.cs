@@ -145,11 +145,11 @@ namespace Fenbelia
         }
         protected override void StylusDown(Point p, System.Windows.Forms.MouseEventArgs e)
         {
-            // The minimize button is hit-tested but does nothing. A tap there still stops the
-            // checks below, and because the edges are inclusive, x = btnRotateLeft falls to
-            // minimize.
+            // The minimize button minimizes the window. A tap there stops the checks below, and
+            // because the edges are inclusive, x = btnRotateLeft falls to minimize.
             if (PointInRectangle(ref m_btnMinimize, p))
             {
+                Minimize();
             }
             else if (PointInRectangle(ref m_btnRotate, p))
             {

@@ -317,6 +317,11 @@ namespace GapiDrawNet
         {
             m_window = new Form();
             m_window.Text = Title;
+            m_window.KeyDown += (sender, e) => KeyDown(e);
+            m_window.KeyUp += (sender, e) => KeyUp(e);
+            m_window.MouseDown += (sender, e) => StylusDown(e.Location, e);
+            m_window.MouseUp += (sender, e) => StylusUp(e.Location, e);
+            m_window.MouseMove += (sender, e) => StylusMove(e.Location, e);
             FitWindow();
             CreateSurfaces(gapiDisplay);
             m_frameTimer = new System.Windows.Forms.Timer();
@@ -339,10 +344,25 @@ namespace GapiDrawNet
 
         protected void Shutdown()
         {
+            m_window.Close();
         }
 
+        protected void Minimize()
+        {
+            m_window.WindowState = FormWindowState.Minimized;
+        }
+
+        // Switches between portrait and landscape; the back buffer and the window follow, and
+        // the surfaces are made again for the new size.
         protected void RotateDisplay()
         {
+            int width = gapiDisplay.Width;
+            gapiDisplay.Width = gapiDisplay.Height;
+            gapiDisplay.Height = width;
+            gapiDisplay.Mode = gapiDisplay.Mode == GapiDisplayMode.Portrait ? GapiDisplayMode.Landscape : GapiDisplayMode.Portrait;
+            BackBuffer.CreateSurface(gapiDisplay.Width, gapiDisplay.Height);
+            FitWindow();
+            CreateSurfaces(gapiDisplay);
         }
 
         protected virtual void CreateSurfaces(GapiDisplay gapiDisplay)
