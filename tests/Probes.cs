@@ -80,9 +80,13 @@ namespace Fenbelia.Tests
             return count;
         }
 
-        public static bool White(Color c)
+        public static int WhitePixels(Bitmap bitmap, Rectangle area)
         {
-            return c.R > 128 && c.G > 128 && c.B > 128;
+            return Count(area, (x, y) =>
+            {
+                Color c = bitmap.GetPixel(x, y);
+                return c.R > 128 && c.G > 128 && c.B > 128;
+            });
         }
     }
 }

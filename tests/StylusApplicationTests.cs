@@ -16,7 +16,7 @@ namespace Fenbelia.Tests
             app.Frame();
 
             Assert.Equal(Color.Black.ToArgb(), app.Screen.GetPixel(0, 0).ToArgb());
-            Assert.True(Harness.Count(new Rectangle(0, 160, 240, 12), (x, y) => Harness.White(app.Screen.GetPixel(x, y))) > 20);
+            Assert.True(Harness.WhitePixels(app.Screen, new Rectangle(0, 160, 240, 12)) > 20);
         }
 
         [Fact]
@@ -35,7 +35,7 @@ namespace Fenbelia.Tests
             int LitKeysLine()
             {
                 app.Frame();
-                return Harness.Count(new Rectangle(0, 160 + 24, 240, 12), (x, y) => Harness.White(app.Screen.GetPixel(x, y)));
+                return Harness.WhitePixels(app.Screen, new Rectangle(0, 160 + 24, 240, 12));
             }
         }
 
