@@ -90,7 +90,7 @@ namespace Fenbelia
             // Scale swings between 0 and 160, since the cosine stays in -1..1. The inner sine of
             // an angle of -360..360 degrees lies in -1..1, so the cosine is at least about 0.54
             // and the scale stays between about 123 and 160.
-            dwRotationScale = (int) (80 + 80 * Math.Cos(Math.Sin((double)(nRotScale * 3.14159 / (180)))));
+            dwRotationScale = (int) (80 + 80 * Math.Cos(Math.Sin(nRotScale * 3.14159 / 180)));
             // The angle steps 5 degrees a frame and wraps from 360 back to -360, so one scale
             // cycle takes 144 frames.
             nRotScale += 5;
