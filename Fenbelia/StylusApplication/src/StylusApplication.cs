@@ -25,9 +25,9 @@ namespace Fenbelia
 
 		static void Main()
 		{
-			StylusApplication slot = new StylusApplication();
-			slot.Title = "Test Stylus and Keys";
-			slot.Run();
+			StylusApplication app = new StylusApplication();
+			app.Title = "Test Stylus and Keys";
+			app.Run();
 		}
 
 		protected override void ProcessNextFrame(bool frameOverflow)
